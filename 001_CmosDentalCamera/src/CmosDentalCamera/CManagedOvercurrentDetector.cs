@@ -1,0 +1,37 @@
+using System;
+
+namespace CmosDentalCamera
+{
+    class CManagedOvercurrentDetector : IDisposable
+    {
+        public CManagedOvercurrentDetector()
+        {
+        }
+
+
+        private void ReleaseResources()
+        {
+        }
+        protected virtual void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseResources();
+            }
+        }
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(((Object)this));
+        }
+
+        /// <summary>
+        /// Returns the result of Module1.DoReEnumeratePort to the caller unchanged.
+        /// </summary>
+        public int ReEnumeratePort()
+        {
+            return Module1.DoReEnumeratePort();
+        }
+
+    }
+}
