@@ -39,4 +39,11 @@ namespace CmosDentalCamera
         private static string m_strGUID = "{DD9047D9-45F4-43e2-B116-6835FB4EEAE0}_";
 
     }
+
+    /// <summary>
+    /// USB transfer mode of a device (CDeviceInfo.m_eUSB_Transfer_Mode).
+    /// </summary>
+    internal enum eUsbTransferModes
+    {
+    }
 }

@@ -46,6 +46,7 @@ namespace CmosDentalCamera
         private void ReleaseResources()
         {
             StopStatusThreadFunction("Stopping the status thread from ~CManagedUsbCamera" );
+            m_pMessageWnd.Dispose();
         }
 
         public int IsInitialized()

@@ -46,7 +46,7 @@ namespace CmosDentalCamera
         /// <summary>
         /// 相机事件处理函数
         /// </summary>
-        protected uint raise_OnCameraEvent(uint value0, uint value1)
+        internal uint RaiseEvent(uint value0, uint value1)
         {
             CameraEventDelegate temp = _cameraEventDelegate;
             if (temp == null)
@@ -91,6 +91,11 @@ namespace CmosDentalCamera
 
         public void CyClose()
         {
+            if (null != m_camera)
+            {
+                m_camera.Dispose();
+                m_camera = null;
+            }
         }
 
         public int CyReset()
