@@ -45,6 +45,9 @@ public class CmosDentalCameraTests : IDisposable
     [Fact]
     public void VendorRequestReadsBackOnlyAfterCyInitialize()
     {
+        Attach(Guid.NewGuid().ToString("N"));
+        api.CyInitialize();
+        api.CyClose();
         Assert.Equal(1, api.CyControlEndpointWriteEx(0xB1, 5, 2, new byte[] { 1 }));
 
         Attach(Guid.NewGuid().ToString("N"));
