@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -31,15 +32,27 @@ public class CmosDentalCameraTests : IDisposable
         string first = Guid.NewGuid().ToString("N"), second = Guid.NewGuid().ToString("N");
         Attach(first, second);
         Assert.Equal(0, api.CyInitialize());
-        List<string> listed = new List<string>();
         CCameraInfo info = new CCameraInfo();
-        info.Reset();
+        Assert.Equal(new[] { first + " 0", second + " 1" }, Listed(info));
+        Assert.Equal(new[] { first + " 0", second + " 1" }, Listed(info));
+        IEnumerator one = info.GetEnumerator(), other = new CCameraInfo().GetEnumerator();
+        Assert.True(one.MoveNext() && other.MoveNext());
+        Assert.Equal(first, ((CCameraInfo)other.Current).SerialNumber);
+
+        api.CyClose();
+        Attach(second);
+        Assert.Equal(0, api.CyInitialize());
+        Assert.Equal(new[] { second + " 0" }, Listed(new CCameraInfo()));
+    }
+
+    static List<string> Listed(CCameraInfo info)
+    {
+        List<string> listed = new List<string>();
         foreach (CCameraInfo camera in info)
         {
-            listed.Add(camera.SerialNumber);
+            listed.Add(camera.SerialNumber + " " + camera.DeviceID);
         }
-        Assert.Contains(first, listed);
-        Assert.Contains(second, listed);
+        return listed;
     }
 
     [Fact]

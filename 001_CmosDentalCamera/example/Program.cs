@@ -37,7 +37,6 @@ namespace CameraExample
             Console.WriteLine("CyInitialize: " + api.CyInitialize());
 
             CCameraInfo cameras = new CCameraInfo();
-            cameras.Reset();
             foreach (CCameraInfo camera in cameras)
             {
                 Console.WriteLine("Camera " + camera.DeviceID + ": " + camera.Name + ", serial number " + camera.SerialNumber + ", port " + camera.Port);

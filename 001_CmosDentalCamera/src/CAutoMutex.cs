@@ -20,9 +20,12 @@ class CAutoMutex : IDisposable {
                 obj.WaitOne();
             }
             catch ( AbandonedMutexException e ) {
-                // Ownership gained from an abandoned wait is handed back at once.
-                if ( null != e.Mutex )
+                // An abandoned wait gives this thread ownership. Where the exception names the
+                // mutex it is handed back at once, and Dispose must not release it again.
+                if ( null != e.Mutex ) {
                     e.Mutex.ReleaseMutex();
+                    m_bReleaseOnExit = false;
+                }
             }
             catch ( SynchronizationLockException ) {
             }
@@ -48,10 +51,12 @@ class CAutoMutex : IDisposable {
                 m_refMutex.WaitOne();
             }
             catch ( AbandonedMutexException e ) {
-                // An abandoned wait still gave this thread ownership. It is handed back at once
-                // and the call reports 0.
-                if ( null != e.Mutex )
+                // An abandoned wait still gave this thread ownership, and the call reports 0. It
+                // is handed back at once where the exception names the mutex.
+                if ( null != e.Mutex ) {
                     e.Mutex.ReleaseMutex();
+                    m_bReleaseOnExit = false;
+                }
                 return 0;
             }
             catch ( SynchronizationLockException ) {
@@ -80,8 +85,10 @@ class CAutoMutex : IDisposable {
                 }
             }
             catch ( AbandonedMutexException e ) {
-                if ( null != e.Mutex )
+                if ( null != e.Mutex ) {
                     e.Mutex.ReleaseMutex();
+                    m_bReleaseOnExit = false;
+                }
                 return 0;
             }
             catch ( SynchronizationLockException ) {
@@ -109,8 +116,10 @@ class CAutoMutex : IDisposable {
                 }
             }
             catch ( AbandonedMutexException e ) {
-                if ( null != e.Mutex )
+                if ( null != e.Mutex ) {
                     e.Mutex.ReleaseMutex();
+                    m_bReleaseOnExit = false;
+                }
                 return 0;
             }
             catch ( SynchronizationLockException ) {

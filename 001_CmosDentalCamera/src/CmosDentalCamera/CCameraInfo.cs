@@ -14,7 +14,7 @@ namespace CmosDentalCamera
     [ClassInterface(ClassInterfaceType.None)]
     public class CCameraInfo : ICameraInfo, IEnumerable, IEnumerator
     {
-        private static int nCurrentPos = -1;
+        private int nCurrentPos = -1;
         private static ArrayList _arrayList = new ArrayList();
         private byte _devID;            // 设备ID
         private byte _port;             // 端口
@@ -115,8 +115,17 @@ namespace CmosDentalCamera
             return _arrayList.Add(info);
         }
 
+        /// <summary>
+        /// Empties the list that every instance shares, before an enumeration fills it afresh.
+        /// </summary>
+        internal static void Clear()
+        {
+            _arrayList.Clear();
+        }
+
         public IEnumerator GetEnumerator()
         {
+            Reset();
             return this;
         }
 

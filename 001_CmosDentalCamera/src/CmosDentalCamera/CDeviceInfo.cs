@@ -25,9 +25,18 @@ namespace CmosDentalCamera
 
         private void ReleaseBuffer()
         {
+            m_internalImageBuffer = null;
         }
         protected virtual void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                this.ReleaseBuffer();
+                if (null != m_usbDeviceMutex)
+                    m_usbDeviceMutex.Close();
+                if (null != m_controlEndpointMutex)
+                    m_controlEndpointMutex.Close();
+            }
         }
         public void Dispose()
         {

@@ -114,13 +114,15 @@ namespace CmosDentalCamera
         }
 
         /// <summary>
-        /// Reads the device list afresh and adds each camera not seen before to CCameraInfo's list.
-        /// Returns the number of attached cameras.
+        /// Reads the device list afresh and fills CCameraInfo's list with the attached cameras,
+        /// each serial number once. Returns the number of attached cameras.
         /// </summary>
         public int EnumerateDevices()
         {
             Interlocked.Exchange(ref m_enumerateState, 1);
             m_usbDevices = new USBDeviceList(m_deviceMask);
+            m_SerialNumberArrayList.Clear();
+            CCameraInfo.Clear();
             for (int i = 0; i < m_usbDevices.Count; i++)
             {
                 CyUSBDevice device = m_usbDevices[i];
