@@ -74,6 +74,7 @@ public class PreserveSettingsTests : IDisposable
         Registry.SetValue(Key, "Name", "Clinic");
         Assert.Null(Run("viewer", "Absent"));
         Assert.Contains("[WARN ] The Registry Entry not found: " + Key, log.ToString());
+        Assert.Equal("[Settings]\nName=Clinic\n", Run("dxScan", "Absent", "Name"));
     }
 
     [Fact]

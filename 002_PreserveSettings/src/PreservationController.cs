@@ -57,8 +57,10 @@ namespace PreserveSettings
         setSourceFilename( );
         UserApplicationSettings appSettings;
         XmlSerializer serializer = new XmlSerializer( typeof( UserApplicationSettings ));
-        FileStream stream = new FileStream( xmlSourceFileName, FileMode.Open );
-        appSettings = (UserApplicationSettings) serializer.Deserialize( stream );
+        using( FileStream stream = new FileStream( xmlSourceFileName, FileMode.Open ) )
+        {
+          appSettings = (UserApplicationSettings) serializer.Deserialize( stream );
+        }
 
         if( appSettings != null && appSettings.UserParameters != null )
         {
@@ -178,13 +180,16 @@ namespace PreserveSettings
         localKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey( subKey );
       }
 
-      return getRegValue( localKey, regValueTag );
+      using( localKey )
+      {
+        return getRegValue( localKey, regValueTag );
+      }
     }
 
     protected string getRegValue( RegistryKey regKey, String regValueTag )
     {
       string regVal = null;
-      if( regKey == null )
+      if( regKey == null || regKey.GetValue( regValueTag ) == null )
       {
         return( regVal );
       }
