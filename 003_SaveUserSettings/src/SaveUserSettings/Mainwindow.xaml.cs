@@ -121,8 +121,11 @@ namespace SaveUserSettings
             }
 
             XmlSerializer xmlSerializer = new XmlSerializer(typeof(SupportedApplications));
-            FileStream appList = new FileStream(fileName, FileMode.Open);
-            SupportedApplications apps = (SupportedApplications)xmlSerializer.Deserialize(appList);
+            SupportedApplications apps;
+            using (FileStream appList = new FileStream(fileName, FileMode.Open))
+            {
+                apps = (SupportedApplications)xmlSerializer.Deserialize(appList);
+            }
             
             // Array of all installed components.
             return apps.ApplicationList;
@@ -273,6 +276,7 @@ namespace SaveUserSettings
                         if (logger != null) {
                             logger.Error("Application Process Failed: " + appName, this, err);
                         }
+                        e.Result = (int)0; // failure.
                     }
                     finally {
                         if(textListener != null) {
@@ -280,7 +284,7 @@ namespace SaveUserSettings
                             Trace.Listeners.Remove(textListener);
                             textListener.Close();
                         }
-                        e.Result = (int)1; // success.
+                        e.Result = e.Result ?? (int)1; // success, unless an application failed.
                     }
                 }
             }
