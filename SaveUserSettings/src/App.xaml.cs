@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
 
-namespace WpfApplication1
+namespace SaveUserSettings
 {
     /// <summary>
     /// Interaction logic for App.xaml
