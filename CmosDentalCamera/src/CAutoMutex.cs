@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.InteropServices;
 using System.Threading;
 
 /// <summary>
@@ -148,9 +147,9 @@ class CAutoMutex : IDisposable {
             m_refMutex = null;
         }
     }
-   protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
+    protected virtual void Dispose(bool disposing)
     {
-        if (A_0)
+        if (disposing)
             ReleaseMutex();
     }
     public void Dispose()

@@ -18,8 +18,7 @@ class FusionNativeWindow : NativeWindow
 
 	protected override void OnHandleChange()
 	{
-		System.IntPtr Handle = base.Handle;
-		this.windowHandle = ((int) Handle);
+		this.windowHandle = (int)base.Handle;
 	}
 }
 

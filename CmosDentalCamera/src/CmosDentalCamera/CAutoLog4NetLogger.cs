@@ -89,7 +89,7 @@ namespace CmosDentalCamera
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((Object)this));
+            GC.SuppressFinalize(this);
         }
 
 

@@ -26,7 +26,7 @@ namespace CmosDentalCamera
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((Object)this));
+            GC.SuppressFinalize(this);
         }
 
     }

@@ -147,7 +147,7 @@ namespace CmosDentalCamera
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((Object)this));
+            GC.SuppressFinalize(this);
         }
     }
 

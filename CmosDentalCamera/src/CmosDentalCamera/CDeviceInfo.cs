@@ -41,7 +41,7 @@ namespace CmosDentalCamera
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((System.Object)this));
+            GC.SuppressFinalize(this);
         }
 
 

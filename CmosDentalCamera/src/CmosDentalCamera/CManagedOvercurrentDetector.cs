@@ -22,7 +22,7 @@ namespace CmosDentalCamera
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((Object)this));
+            GC.SuppressFinalize(this);
         }
 
         /// <summary>

@@ -90,8 +90,7 @@ namespace CmosDentalCamera
 
         public int IsEnumerationComplete()
         {
-            int state = 0;
-            System.Threading.Interlocked.Exchange(ref state, m_enumerateState);
+            int state = m_enumerateState;
             // States 0 and 2 both count as complete. Any other value returns 0.
             if (2 == state || 0 == state)
             {
@@ -177,7 +176,7 @@ namespace CmosDentalCamera
         public void Dispose()
         {
             this.Dispose(true);
-            GC.SuppressFinalize(((Object)this));
+            GC.SuppressFinalize(this);
         }
 
 
@@ -220,7 +219,7 @@ namespace CmosDentalCamera
             public void Dispose()
             {
                 this.Dispose(true);
-                GC.SuppressFinalize(((Object)this));
+                GC.SuppressFinalize(this);
             }
 
             int m_RefFinalValue;
@@ -259,18 +258,16 @@ namespace CmosDentalCamera
             /// </summary>
             public int SwitchInterface()
             {
-                CManagedUsbCamera camera = m_camera;
-
                 // A null camera sets the error flag. On Dispose the null camera is met again, and
                 // m_Status becomes 2.
-                if (null == (object)camera)
+                if (null == m_camera)
                 {
                     m_bIsError = 1;
                     CAutoLog4NetLogger.Write(cameraLogger, "Error: invalid CManagedUsbCamera pointer passed to CAutoAlternateInterface.", 4, true);
                     return 0;
                 }
-                CyUSBDevice device = camera.GetCypressDevice(m_devID);
-                if (null == (object)device)
+                CyUSBDevice device = m_camera.GetCypressDevice(m_devID);
+                if (null == device)
                 {
                     // A missing device sets m_Status to 2 but leaves m_bIsError at 0.
                     System.Threading.Interlocked.Exchange(ref CManagedUsbCamera.m_Status, 2);
@@ -295,16 +292,14 @@ namespace CmosDentalCamera
 
             private void RestoreInterface()
             {
-                CManagedUsbCamera camera = m_camera;
-
-                if (null == (object)camera)
+                if (null == m_camera)
                 {
                     System.Threading.Interlocked.Exchange(ref CManagedUsbCamera.m_Status, 2);
                     CAutoLog4NetLogger.Write(cameraLogger, "Error: invalid CManagedUsbCamera pointer passed to ~CAutoAlternateInterface.", 4, true);
                     return;
                 }
-                CyUSBDevice device = camera.GetCypressDevice(m_devID);
-                if (null == (object)device)
+                CyUSBDevice device = m_camera.GetCypressDevice(m_devID);
+                if (null == device)
                 {
                     System.Threading.Interlocked.Exchange(ref CManagedUsbCamera.m_Status, 2);
                     CAutoLog4NetLogger.Write(cameraLogger, "Error: invalid CyUSBDevice in ~CAutoAlternateInterface.", 4, true);
@@ -331,7 +326,7 @@ namespace CmosDentalCamera
             public void Dispose()
             {
                 this.Dispose(true);
-                GC.SuppressFinalize(((Object)this));
+                GC.SuppressFinalize(this);
             }
 
 

@@ -51,7 +51,7 @@ namespace CmosDentalCamera
             CameraEventDelegate temp = _cameraEventDelegate;
             if (temp == null)
             {
-                return (uint) 0;
+                return 0;
             }
             return temp(value0, value1);
         }
@@ -74,7 +74,7 @@ namespace CmosDentalCamera
         {
             if (events == null)
             {
-                return (uint) 0;
+                return 0;
             }
             return events.RaiseEvent(param1, param2);
         }

@@ -276,7 +276,7 @@ namespace SaveUserSettings
                         if (logger != null) {
                             logger.Error("Application Process Failed: " + appName, this, err);
                         }
-                        e.Result = (int)0; // failure.
+                        e.Result = 0; // failure.
                     }
                     finally {
                         if(textListener != null) {
@@ -284,7 +284,7 @@ namespace SaveUserSettings
                             Trace.Listeners.Remove(textListener);
                             textListener.Close();
                         }
-                        e.Result = e.Result ?? (int)1; // success, unless an application failed.
+                        e.Result = e.Result ?? 1; // success, unless an application failed.
                     }
                 }
             }
@@ -293,7 +293,7 @@ namespace SaveUserSettings
                     logger.Fatal("Application Terminated", this, err);
                 }
 
-                e.Result = (int)0; // failure.
+                e.Result = 0; // failure.
             }
         }
 
