@@ -9,11 +9,11 @@ class FusionNativeWindow : NativeWindow
 
 	public FusionNativeWindow(Form parent)
 	{
-		CreateParams paramss = new CreateParams();
-		paramss.Caption = "Fusion Message Window";
-		paramss.Parent = parent.Handle;
-		paramss.Style = 13565952;
-		base.CreateHandle(paramss);
+		CreateParams createParams = new CreateParams();
+		createParams.Caption = "Fusion Message Window";
+		createParams.Parent = parent.Handle;
+		createParams.Style = 13565952;
+		base.CreateHandle(createParams);
 	}
 
 	protected override void OnHandleChange()
@@ -91,11 +91,11 @@ public class ManagedPnpMessageWnd : Form
 		{
 			if (msg.WParam == ((System.IntPtr) 4))				// PBT_APMSUSPEND
 			{
-				Module1.SendPowerMessage(125, 0);
+				CameraApiBridge.SendPowerMessage(125, 0);
 			}
 			else if (msg.WParam == ((System.IntPtr) 0x12))		// PBT_APMRESUMEAUTOMATIC
 			{
-				Module1.SendPowerMessage(100, 0);
+				CameraApiBridge.SendPowerMessage(100, 0);
 			}
 		}
 		base.WndProc(ref msg);

@@ -26,11 +26,11 @@ namespace CmosDentalCamera
         }
 
         /// <summary>
-        /// Returns the result of Module1.DoReEnumeratePort to the caller unchanged.
+        /// Returns the result of CameraApiBridge.DoReEnumeratePort to the caller unchanged.
         /// </summary>
         public int ReEnumeratePort()
         {
-            return Module1.DoReEnumeratePort();
+            return CameraApiBridge.DoReEnumeratePort();
         }
 
     }

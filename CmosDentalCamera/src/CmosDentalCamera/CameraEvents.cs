@@ -46,14 +46,14 @@ namespace CmosDentalCamera
         /// <summary>
         /// 相机事件处理函数
         /// </summary>
-        internal uint RaiseEvent(uint value0, uint value1)
+        internal uint RaiseEvent(uint param1, uint param2)
         {
             CameraEventDelegate temp = _cameraEventDelegate;
             if (temp == null)
             {
                 return 0;
             }
-            return temp(value0, value1);
+            return temp(param1, param2);
         }
     }
 

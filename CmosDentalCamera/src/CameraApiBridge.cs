@@ -3,7 +3,7 @@ using CmosDentalCamera;
 /// <summary>
 /// Hands the power and port events of ManagedPnpMessageWnd and CManagedOvercurrentDetector on.
 /// </summary>
-static class Module1
+static class CameraApiBridge
 {
     /// <summary>
     /// Raises the camera event (msg, param) to the handler that the host registered.

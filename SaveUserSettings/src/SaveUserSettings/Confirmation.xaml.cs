@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace SaveUserSettings
 {
     /// <summary>
-    /// Interaction logic for ConfirmImport.xaml
+    /// Interaction logic for Confirmation.xaml
     /// </summary>
     public partial class Confirmation : UserControl
     {
