@@ -189,18 +189,18 @@ namespace PreserveSettings
     protected string getRegValue( RegistryKey regKey, String regValueTag )
     {
       string regVal = null;
-      if( regKey == null || regKey.GetValue( regValueTag ) == null )
+      Object o = ( regKey == null ) ? null : regKey.GetValue( regValueTag );
+      if( o == null )
       {
         return( regVal );
       }
       RegistryValueKind valueKind = regKey.GetValueKind( regValueTag );
       if ( RegistryValueKind.Binary != valueKind )
       {
-        regVal = regKey.GetValue( regValueTag ).ToString();
+        regVal = o.ToString();
       }
       else
       {
-        Object o = regKey.GetValue( regValueTag );
         byte[] binaryValue = o as byte[];
         if( binaryValue != null )
         {
